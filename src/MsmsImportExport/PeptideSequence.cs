@@ -144,8 +144,9 @@ namespace MsmsImportExport
         /// <param name="modifications">The modifications to add.</param>
         public void AddModifications(IEnumerable<PeptideModification> modifications)
         {
-            // AddRange appends without sorting.
+            // The list is re-sorted after the add to keep it ordered by position.
             variableModifications.AddRange(modifications);
+            variableModifications.Sort(SortByAsscendingPosition);
         }
 
         /// <summary>
