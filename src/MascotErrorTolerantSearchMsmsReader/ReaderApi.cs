@@ -45,7 +45,7 @@ namespace MascotErrorTolerantSearchMsmsReader
                     // FileShare.Read lets other processes keep reading the file while it is
                     // imported.
                     using (
-                FileStream stream = info.Open(FileMode.Open, FileAccess.ReadWrite, FileShare.Read))
+                FileStream stream = info.Open(FileMode.Open, FileAccess.Read, FileShare.Read))
                     {
                         using (var reader = new MascotSearchResultsReader(stream))
                         {
