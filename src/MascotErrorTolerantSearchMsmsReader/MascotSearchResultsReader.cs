@@ -220,7 +220,7 @@ namespace MascotErrorTolerantSearchMsmsReader
             var hits = new List<TitledPeptideSearchHit>();
             // The subtree reader is scoped to the current hit, so ReadToFollowing cannot reach
             // proteins under the next hit.
-            XmlReaderHelper proteinsXml = xml.ReadSubtree();
+            using (XmlReaderHelper proteinsXml = xml.ReadSubtree())
             while (proteinsXml.Reader.ReadToFollowing(proteinNode))
             {
                 // The description and mass start as empty and -1 (ProteinInformation.UnknownMass)
