@@ -2,11 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
-using System.Xml.Serialization;
 using MsmsImportExport;
-using XmlReaderHelper = MascotErrorTolerantSearchMsmsReader.XmlReaderHelper;
-using System.Xml.Linq;
-using System.Xml;
 
 namespace MascotErrorTolerantSearchMsmsReader
 {
