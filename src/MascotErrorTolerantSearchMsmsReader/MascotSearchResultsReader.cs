@@ -176,10 +176,10 @@ namespace MascotErrorTolerantSearchMsmsReader
         private void ReadModificationDescription(string identifier,
             XmlReaderHelper modReader)
         {
-            string descriptionNode = modReader.Reader.ReadString();
+            string description = modReader.Reader.ReadString();
             // A missing identifier or missing text is skipped silently instead of raising an
             // error.
-            if (!string.IsNullOrEmpty(identifier) && descriptionNode != null)
+            if (!string.IsNullOrEmpty(identifier) && description != null)
             {
                 try
                 {
@@ -187,7 +187,7 @@ namespace MascotErrorTolerantSearchMsmsReader
                     // identifiers with the same first character make Add throw ArgumentException,
                     // which is rethrown with a readable message.
                     modificationTable.Add(identifier.ToCharArray()[0],
-                        descriptionNode);
+                        description);
                 }
                 catch (ArgumentException exception)
                 {
@@ -259,7 +259,7 @@ namespace MascotErrorTolerantSearchMsmsReader
             string sequence = string.Empty;
             string queryTitle = string.Empty;
             string lastModification = string.Empty;
-            var mass = -1d;
+            var score = -1d;
             var calculatedMass = -1d;
             var modifications = new List<PeptideModification>();
 
@@ -274,9 +274,7 @@ namespace MascotErrorTolerantSearchMsmsReader
                     }
                     else if (currentItem == peptideScoreName)
                     {
-                        // This holds the pep_score value. It is passed as the last argument of
-                        // TitledPeptideSearchHit.
-                        mass = node.Reader.ReadElementContentAsDouble();
+                        score = node.Reader.ReadElementContentAsDouble();
                     }
                     else if (currentItem == peptideVariableModificationsName)
                     {
@@ -317,7 +315,7 @@ namespace MascotErrorTolerantSearchMsmsReader
             }
             var peptide = new PeptideInformation(preAminoAcid, sequence, postAminoAcid,
                 modifications, calculatedMass);
-            return new TitledPeptideSearchHit(protein, peptide, queryTitle, mass);
+            return new TitledPeptideSearchHit(protein, peptide, queryTitle, score);
         }
 
         /// <summary>
