@@ -219,12 +219,12 @@ namespace MascotErrorTolerantSearchMsmsReader
             using (XmlReaderHelper proteinsXml = xml.ReadSubtree())
             while (proteinsXml.Reader.ReadToFollowing(proteinNode))
             {
-                // The description and mass start as empty and -1 (ProteinInformation.UnknownMass)
+                // The description and mass start as empty and ProteinInformation.UnknownMass
                 // until their elements are read. Every peptide under this protein shares this one
                 // instance.
                 var protein = new ProteinInformation(
                     proteinsXml.Reader.GetAttribute(accessionAttribute),
-                    string.Empty, -1);
+                    string.Empty, ProteinInformation.UnknownMass);
                 using (XmlReaderHelper proteinXml = proteinsXml.ReadSubtree())
                 {
                     while (proteinXml.ReadToNextStartElement())
