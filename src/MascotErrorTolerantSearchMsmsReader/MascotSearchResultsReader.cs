@@ -186,7 +186,7 @@ namespace MascotErrorTolerantSearchMsmsReader
                     // Only the first character of the identifier is used as the key. Two
                     // identifiers with the same first character make Add throw ArgumentException,
                     // which is rethrown with a readable message.
-                    modificationTable.Add(identifier.ToCharArray()[0],
+                    modificationTable.Add(identifier[0],
                         description);
                 }
                 catch (ArgumentException exception)
@@ -288,14 +288,12 @@ namespace MascotErrorTolerantSearchMsmsReader
                     }
                     else if (currentItem == precedingAminoName)
                     {
-                        string preAminoNode = node.Reader.ReadString();
                         // Only the first character of the residue text is kept.
-                        preAminoAcid = preAminoNode.ToCharArray()[0];
+                        preAminoAcid = node.Reader.ReadString()[0];
                     }
                     else if (currentItem == followingAminoName)
                     {
-                        string postAminoNode = node.Reader.ReadString();
-                        postAminoAcid = postAminoNode.ToCharArray()[0];
+                        postAminoAcid = node.Reader.ReadString()[0];
                     }
                     else if (currentItem == sequenceName)
                     {
