@@ -380,7 +380,7 @@ namespace MascotErrorTolerantSearchMsmsReader
                         // Any other character must have been defined earlier under variable_mods.
                         // Otherwise the whole import fails.
                         throw new InvalidOperationException(
-                            string.Format(System.Globalization.CultureInfo.CurrentCulture,
+                            string.Format(CultureInfo.CurrentCulture,
                               Properties.Resources.UnrecognisedModifierId, current));
                     }
                 }
